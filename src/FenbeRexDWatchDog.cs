@@ -66,9 +66,8 @@ namespace RensaRel
                     // Build path to sysaidworker.exe
                     szDirectory = Assembly.GetExecutingAssembly().Location;
                     szDirectory = Path.GetDirectoryName(szDirectory);
-                    // The quotes keep a path containing spaces as one program name when it is used
-                    // as the start file name.
-                    m_szFenberexDWPath = string.Format("\"{0}\"", Path.Combine(szDirectory, "FenbeRexWorker.exe"));
+                    // Left unquoted: the start file name is one program name even with spaces in it.
+                    m_szFenberexDWPath = Path.Combine(szDirectory, "FenbeRexWorker.exe");
 
                     // Created once here and started only by Start; Run is the thread body.
                     m_oWorkingThead = new Thread(new ThreadStart(Run));
