@@ -456,6 +456,7 @@ namespace RensaRel
             catch (Exception ex)
             {
                 Log4cplus.ERROR_LogMessage(string.Format("Error: Exception occurred, System error code {0}, System Description {1}", Marshal.GetLastWin32Error(), ex.Message));
+                bRetValue = false;
             }
             Log4cplus.DEBUG_LogMessage("Leave");
             return bRetValue;

@@ -67,6 +67,7 @@ namespace RensaRel
             catch (System.Exception ex)
             {
                 Log4cplus.ERROR_LogMessage(string.Format("Error: Exception occurred, System error code {0}, System Description {1}", System.Runtime.InteropServices.Marshal.GetLastWin32Error(), ex.Message));
+                bRetValue = false;
             }
 
             Log4cplus.DEBUG_LogMessage("Leave");

@@ -52,6 +52,22 @@ namespace FenbeRexAgent.Tests
         }
 
         [Fact]
+        public void ServiceInitFailsWhenTheLogCannotBeOpened()
+        {
+            string szLog = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "FenbeRexAgent.log");
+            File.Delete(szLog);
+            Directory.CreateDirectory(szLog);
+            try
+            {
+                Assert.False(new RensaRel.FenbeRexSWService().Init());
+            }
+            finally
+            {
+                Directory.Delete(szLog);
+            }
+        }
+
+        [Fact]
         public void GetPropertiesValueFailsOnAMissingSectionOrProperty()
         {
             AgentConfig otConfig = new AgentConfig();
