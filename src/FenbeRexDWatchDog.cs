@@ -26,16 +26,16 @@ namespace RensaRel
         public const int WORKER_RELAUNCH_INTERVAL_DEFAULT_VALUE = 2000;      // 2 seconds in ms
 
         protected string m_szFenberexDWPath;
-        protected Thread m_oWorkingThead;
+        protected Thread m_oWorkingThread;
         /// <summary>
         /// Read by the watch thread and written by Start, Stop and failure paths; clearing it is
         /// what ends the watch loop.
         /// </summary>
-        protected bool m_bIsRuning;
+        protected bool m_bIsRunning;
         protected Process m_oProcess;
         protected System.Threading.AutoResetEvent m_StopEvent;
         protected System.Threading.AutoResetEvent m_FenbeRexWorkerExitEvent;
-        protected System.Threading.EventWaitHandle m_SignalCose;
+        protected System.Threading.EventWaitHandle m_SignalClose;
         protected int m_iWorkerReLaunchIntervalTime;                 // Time in millisecond
         protected bool m_IsInitialized;
 
@@ -70,13 +70,13 @@ namespace RensaRel
                     m_szFenberexDWPath = Path.Combine(szDirectory, "FenbeRexWorker.exe");
 
                     // Created once here and started only by Start; Run is the thread body.
-                    m_oWorkingThead = new Thread(new ThreadStart(Run));
-                    m_bIsRuning = false;
+                    m_oWorkingThread = new Thread(new ThreadStart(Run));
+                    m_bIsRunning = false;
                     m_oProcess = null;
                     // Named in the Global namespace, so processes in other sessions can reach it.
                     // ForceStop sets it to ask the worker to close. It is auto-reset, so one Set
                     // releases one waiter.
-                    m_SignalCose = new EventWaitHandle(false, EventResetMode.AutoReset, "Global\\FenbeRexCloseAgentEvent");
+                    m_SignalClose = new EventWaitHandle(false, EventResetMode.AutoReset, "Global\\FenbeRexCloseAgentEvent");
                     // Both local events are auto-reset, so a wait that returns on one of them also
                     // clears it.
                     m_StopEvent = new AutoResetEvent(false);
@@ -156,7 +156,7 @@ namespace RensaRel
 
         /// <summary>
         /// Watch-thread body. Starts the worker, then loops on the stop and exit events until
-        /// m_bIsRuning is cleared, and tries to stop the worker before returning.
+        /// m_bIsRunning is cleared, and tries to stop the worker before returning.
         /// </summary>
         protected void Run()
         {
@@ -175,7 +175,7 @@ namespace RensaRel
                 {
                     // Nothing is relaunched after a failed first start. The thread ends, and Stop
                     // later finds the flag cleared and returns without joining.
-                    m_bIsRuning = false;
+                    m_bIsRunning = false;
 
                     Log4cplus.ERROR_LogMessage(string.Format("Error: Failed to start fenberex worker process at the beginning. Stopping agent operations"));
                 }
@@ -190,7 +190,7 @@ namespace RensaRel
                         {
                             case 0:
                                 Log4cplus.INFO_LogMessage(string.Format("Info: Agent service received Stop command occurred, Start to stop the fenberex worker"));
-                                this.m_bIsRuning = false;
+                                this.m_bIsRunning = false;
                                 break;
 
                             case 1:
@@ -206,7 +206,7 @@ namespace RensaRel
                                     // The flag also catches a stop that lands just after the
                                     // interval ended. The stop event then stays set, but the loop
                                     // exits anyway.
-                                    if (this.m_bIsRuning == false)
+                                    if (this.m_bIsRunning == false)
                                     {
                                         Log4cplus.INFO_LogMessage(string.Format("Info: Agent service received Stop command occurred, Start to stop the fenberex worker"));
                                     }
@@ -216,7 +216,7 @@ namespace RensaRel
                                         {
                                             // Clearing the flag ends the loop, which then goes on
                                             // to stop the worker.
-                                            m_bIsRuning = false;
+                                            m_bIsRunning = false;
 
                                             Log4cplus.ERROR_LogMessage(string.Format("Error: Failed to start fenberex worker process, Stopping agent operations "));
                                             
@@ -231,7 +231,7 @@ namespace RensaRel
                         }
 
                     }
-                    while( m_bIsRuning);
+                    while( m_bIsRunning);
 
                     // Stop worker.
                     if(  !ForceStopFenbeRexWorkerProcess())
@@ -273,7 +273,7 @@ namespace RensaRel
             Log4cplus.DEBUG_LogMessage("Enter");
 
             Boolean bRetValue = true;
-            ProcessStartInfo otProccessInfo = null;
+            ProcessStartInfo otProcessInfo = null;
 
             try
             {
@@ -286,13 +286,13 @@ namespace RensaRel
                 }
 
                 // Build process start info
-                otProccessInfo = new ProcessStartInfo();
-                otProccessInfo.CreateNoWindow = true;
-                otProccessInfo.FileName = m_szFenberexDWPath;
+                otProcessInfo = new ProcessStartInfo();
+                otProcessInfo.CreateNoWindow = true;
+                otProcessInfo.FileName = m_szFenberexDWPath;
 
                 // Create process
                 m_oProcess = new Process();
-                m_oProcess.StartInfo = otProccessInfo;
+                m_oProcess.StartInfo = otProcessInfo;
                 // Without this, Exited is never raised and the watch loop never learns of an exit.
                 m_oProcess.EnableRaisingEvents = true;
                 // Exited is raised on a thread-pool thread, not on the watch thread.
@@ -324,7 +324,7 @@ namespace RensaRel
 
         /// <summary>
         /// Waits the relaunch interval on the stop event. Returns true both on timeout and on a
-        /// stop, and m_bIsRuning tells the caller which; returns false only on an exception.
+        /// stop, and m_bIsRunning tells the caller which; returns false only on an exception.
         /// </summary>
         protected Boolean WaitBeforeWorkerReLaunch()
         {
@@ -340,7 +340,7 @@ namespace RensaRel
                 if (true == bRetValue)
                 {
                     Log4cplus.ERROR_LogMessage(string.Format("Info: Stop event occurred"));
-                    this.m_bIsRuning = false;
+                    this.m_bIsRunning = false;
                     bRetValue = true;
                 }
                 else
@@ -413,7 +413,7 @@ namespace RensaRel
                     }
 
                     // Set close agent event.
-                    this.m_SignalCose.Set();
+                    this.m_SignalClose.Set();
                     
                     // Wait for the worker to exit.
                     bRetValue = this.m_oProcess.WaitForExit(WaitTimeReplaceUpdate);
@@ -493,15 +493,15 @@ namespace RensaRel
            
             try
             {
-                if (m_bIsRuning)
+                if (m_bIsRunning)
                 {
                     Log4cplus.INFO_LogMessage(string.Format("Info: The Watch Dog already started"));
                 }
                 else
                 {
                     // Raise is running flag and start working thread
-                    m_bIsRuning = true;
-                    m_oWorkingThead.Start();
+                    m_bIsRunning = true;
+                    m_oWorkingThread.Start();
                     Log4cplus.INFO_LogMessage(string.Format("Info: The Watch Dog Thread successfully started"));
                     
                 }
@@ -531,7 +531,7 @@ namespace RensaRel
 
             try
             {
-                if (!m_bIsRuning)
+                if (!m_bIsRunning)
                 {
                     Log4cplus.INFO_LogMessage(string.Format("Info: The Watch Dog already stopped"));
                 }
@@ -541,7 +541,7 @@ namespace RensaRel
                     Log4cplus.INFO_LogMessage(string.Format("Info: Sending stop event to sysaidworker"));
                     // Cleared before the event is set, so a thread woken from the relaunch wait,
                     // or checking the flag just after it, does not start a new worker.
-                    m_bIsRuning = false;
+                    m_bIsRunning = false;
 
                     // Send signal 
                     this.m_StopEvent.Set();
@@ -550,7 +550,7 @@ namespace RensaRel
                     {
                         // Wait until the worker if terminated
                         otStartTime = DateTime.Now;
-                        bResult = m_oWorkingThead.Join(otWaitTime);
+                        bResult = m_oWorkingThread.Join(otWaitTime);
                         otEndTime = DateTime.Now;
                         // Summed per step for the log; for example, three timed-out joins and a 2
                         // s final one give about 47 s.
