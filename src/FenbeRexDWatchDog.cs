@@ -370,7 +370,7 @@ namespace RensaRel
 
             Error otError = new Error();
             Boolean bRetValue = true;
-            int WaitTimeReplaceUpdate = 0;
+            int iStopTimeout = 0;
             String result = null;
 
             try
@@ -401,14 +401,14 @@ namespace RensaRel
                     if (bRetValue == false)
                     {
                         // 210 s when the patch component is present, against 120 s otherwise.
-                        WaitTimeReplaceUpdate = 210*1000;
-                        Log4cplus.INFO_LogMessage(string.Format("Info: The patch management agent install, Stop timeout is  {0} seconds", WaitTimeReplaceUpdate / 1000));
+                        iStopTimeout = 210*1000;
+                        Log4cplus.INFO_LogMessage(string.Format("Info: The patch management agent install, Stop timeout is  {0} seconds", iStopTimeout / 1000));
                         bRetValue = true;
                     }
                     else
                     {
-                        WaitTimeReplaceUpdate = 120*1000;
-                        Log4cplus.INFO_LogMessage(string.Format("Info: The patch management agent  is not install, Stop timeout is  {0} seconds", WaitTimeReplaceUpdate / 1000));
+                        iStopTimeout = 120*1000;
+                        Log4cplus.INFO_LogMessage(string.Format("Info: The patch management agent  is not install, Stop timeout is  {0} seconds", iStopTimeout / 1000));
                         bRetValue = true;
                     }
 
@@ -416,7 +416,7 @@ namespace RensaRel
                     this.m_SignalClose.Set();
                     
                     // Wait for the worker to exit.
-                    bRetValue = this.m_oProcess.WaitForExit(WaitTimeReplaceUpdate);
+                    bRetValue = this.m_oProcess.WaitForExit(iStopTimeout);
                     // False means the worker was still running after the full wait.
                     if (true == bRetValue)
                     {
